@@ -20,6 +20,7 @@ public class VFMovieScreen : MonoBehaviour
         Plane2D,
         PlaneLR3D,
         PlaneUD3D,
+        CylinderFlat360,
         Surround2D,
         SurroundLR3D,
         SurroundFB3D,
@@ -176,7 +177,7 @@ public class VFMovieScreen : MonoBehaviour
         //Create Right screen
         screen_go = new GameObject("RightScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, (float)1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
         
         screen_go.transform.parent = Display.transform;
@@ -224,7 +225,7 @@ public class VFMovieScreen : MonoBehaviour
         //Create Right screen
         screen_go = new GameObject("RightScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, (float)1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
 
         screen_go.transform.parent = Display.transform;
