@@ -24,6 +24,7 @@ public abstract class SceneTest : IDisposable
         Application.quitRequested = false;
         VFTimeUtil.last = 0;
         Activity.startedActivities.Clear();
+        VFStubSetPose(0, 0, 0, 1);
     }
 
     public virtual void Dispose() => Engine.Reset();
