@@ -25,6 +25,7 @@ public abstract class SceneTest : IDisposable
         VFTimeUtil.last = 0;
         Activity.startedActivities.Clear();
         VFStubSetPose(0, 0, 0, 1);
+        VFPluginManager.ReleaseFrameworkEnv();
     }
 
     public virtual void Dispose() => Engine.Reset();
