@@ -194,13 +194,15 @@ namespace UnityEngine
             drawn.Add((mesh, position, rotation, activeMaterial));
     }
 
-    /// <summary>Reads Resources/&lt;name&gt;.prefab beside the assemblies: one engine component name a line.</summary>
+    /// <summary>Reads Resources/&lt;name&gt;.prefab beside the assemblies, the name in any case: one engine
+    /// component name a line.</summary>
     public static class Resources
     {
         public static Object Load(string path)
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab");
-            if (!File.Exists(file)) return null;
+            string file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"))
+                .FirstOrDefault(f => string.Equals(Path.GetFileName(f), path + ".prefab", StringComparison.OrdinalIgnoreCase));
+            if (file == null) return null;
             var prefab = new GameObject(path);
             Engine.objects.Remove(prefab);
             foreach (string line in File.ReadAllLines(file).Where(l => l.Trim() != ""))
