@@ -73,8 +73,7 @@ namespace UnityEngine
     /// <summary>A C# object standing for a Java interface; Java calls reach its methods by name.</summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
 
         public virtual AndroidJavaObject Invoke(string methodName, object[] args)
         {

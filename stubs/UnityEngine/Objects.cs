@@ -139,7 +139,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public new string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public void SendMessage(string methodName, object value, SendMessageOptions options) =>
             gameObject.SendMessage(methodName, value, options);
@@ -155,18 +154,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool enabledSelf = true;
-        public bool isActiveAndEnabled => enabledSelf && !destroyed && gameObject.activeInHierarchy;
-        public bool enabled
-        {
-            get => enabledSelf;
-            set
-            {
-                bool was = isActiveAndEnabled;
-                enabledSelf = value;
-                (this as MonoBehaviour)?.ActiveChanged(was);
-            }
-        }
+        public bool isActiveAndEnabled => !destroyed && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -276,9 +264,6 @@ namespace UnityEngine
                 rotation = r;
             }
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Matrix4x4 localToWorldMatrix =>
             (parent == null ? Matrix4x4.identity : parent.localToWorldMatrix) * Matrix4x4.TRS(localPosition, localRotation, localScale);

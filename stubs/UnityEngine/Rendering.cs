@@ -89,7 +89,6 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Color color { get => properties.TryGetValue("_Color", out var c) ? (Color)c : Color.white; set => properties["_Color"] = value; }
         public void SetInt(string name, int value) => properties[name] = value;
-        public int GetInt(string name) => properties.TryGetValue(name, out var v) ? (int)v : 0;
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => properties.TryGetValue(name, out var v) ? (Texture)v : null;
 
@@ -212,17 +211,15 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
-    /// <summary>Loads file:// URLs at once.</summary>
+    /// <summary>Loads file:// URLs at once; a file that cannot be read gives a blank texture.</summary>
     public class WWW
     {
         readonly byte[] bytes;
-        public string error { get; }
         public WWW(string url)
         {
             try { bytes = File.ReadAllBytes(new Uri(url).LocalPath); }
-            catch (Exception e) { error = e.Message; }
+            catch (IOException) { }
         }
-        public bool isDone => true;
         public Texture2D texture
         {
             get
