@@ -58,8 +58,8 @@ public class ControllerTests : SceneTest
     {
         var blue = go.AddComponent<TestBlue>();
         blue.DeviceData = device;
-        Button NewButton() { var b = new GameObject("Button").AddComponent<Button>(); b.image = b.gameObject.AddComponent<Image>(); return b; }
-        (blue.BtnReset, blue.BtnReturn, blue.BtnConfirm, blue.BtnOnLeft, blue.BtnOnRight) = (NewButton(), NewButton(), NewButton(), NewButton(), NewButton());
+        (blue.BtnReset, blue.BtnReturn, blue.BtnConfirm, blue.BtnOnLeft, blue.BtnOnRight) =
+            (ButtonWithImage("Reset"), ButtonWithImage("Return"), ButtonWithImage("Confirm"), ButtonWithImage("Left"), ButtonWithImage("Right"));
         return blue;
     }
 

@@ -173,13 +173,7 @@ public class OverlayTests : VideoSceneTest
     Vedio2D overlay;
     readonly Sprite play = new Sprite(), pause = new Sprite(), openUI = new Sprite(), closeUI = new Sprite(), touch = new Sprite(), gyro = new Sprite();
 
-    static OpChoose ButtonOn(GameObject parent, string name)
-    {
-        var go = Inactive(name, parent);
-        go.AddComponent<Button>().image = go.AddComponent<Image>();
-        go.SetActive(true);
-        return go.AddComponent<OpChoose>();
-    }
+    static OpChoose ButtonOn(GameObject parent, string name) => ButtonWithImage(name, parent).gameObject.AddComponent<OpChoose>();
 
     void BuildOverlay()
     {

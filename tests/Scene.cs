@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -46,6 +47,16 @@ public abstract class SceneTest : IDisposable
             Engine.RunFrame();
             if (sleepMs > 0) Thread.Sleep(sleepMs);
         }
+    }
+
+    /// <summary>A UI button whose target graphic is an image on the same object.</summary>
+    protected static Button ButtonWithImage(string name, GameObject parent = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent.transform;
+        var button = go.AddComponent<Button>();
+        button.image = go.AddComponent<Image>();
+        return button;
     }
 
     protected static Camera MainCamera()
