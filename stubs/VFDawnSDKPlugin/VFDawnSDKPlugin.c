@@ -174,11 +174,6 @@ void VFMediaPlayerOnPrepared(void *player) {
     p->started_at = now();
 }
 
-int VFMediaPlayerGetIsPlay(void *player) {
-    Player *p = player;
-    return p && (position(p), p->status == ST_STARTED);
-}
-
 void VFMediaPlayerPause(void *player) {
     Player *p = player;
     if (!p) return;
@@ -233,6 +228,8 @@ int VFMediaPlayerStatus(void *player) {
     position(p);
     return p->status;
 }
+
+int VFMediaPlayerGetIsPlay(void *player) { return VFMediaPlayerStatus(player) == ST_STARTED; }
 
 int VFMediaPlayerOnError(void *player, int what, int extra) {
     Player *p = player;
