@@ -139,7 +139,8 @@ public class Vedio2D : MonoBehaviour
 
     protected virtual void PlayPath(string movieName)
     {
-        VALSATIAMoviePlayer.instance.ChangeMovie(movieName, 4096, 4096);
+        Texture2D tx = VALSATIAMoviePlayer.instance.ChangeMovie(movieName, 4096, 4096);
+        GameObject.Find("Screen").GetComponent<VFMediaController>().screen.Attach(tx, Shader.Find("Unlit/Texture"));
     }
 
     // 能用类继承的就不用每次添加组件了

@@ -250,6 +250,7 @@ public class OverlayTests : VideoSceneTest
         overlay.SendMessage("PlayPath", other, SendMessageOptions.RequireReceiver);
         Assert.Equal(other, LastPlayVedio.LastPlay);
         Assert.Equal(4096, player.movie_texture.width);
+        Assert.Same(player.movie_texture, screen.mat.mainTexture);
         Frames(3);
         Assert.Equal((VFMoviePlayer.STStarted, 4096), (Status, player.video_width));
     }
