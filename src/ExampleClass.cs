@@ -80,7 +80,7 @@ public class ExampleClass : MonoBehaviour
         public Color LineColor;
         // 存储的点集
         [HideInInspector]
-        public List<float> Points;
+        public List<float> Points = new List<float>();
         // 设置区间的最大和最小值
         private float MaxValue = 180f;
         private float MinValue = -180f;
@@ -140,15 +140,15 @@ public class ExampleClass : MonoBehaviour
                 {
                     Points.RemoveAt(0);
                 }
-                // 此处判断和设置最大和最小值
-                if (point > MaxValue)
-                {
-                    MaxValue = point;
-                }
-                if (point < MinValue)
-                {
-                    MinValue = point;
-                }
+            }
+            // 此处判断和设置最大和最小值
+            if (point > MaxValue)
+            {
+                MaxValue = point;
+            }
+            if (point < MinValue)
+            {
+                MinValue = point;
             }
         }
 
@@ -193,7 +193,7 @@ public class ExampleClass : MonoBehaviour
             GL.Begin(GL.LINES);
             GL.Color(LineColor);
             // Each consecutive pair is drawn as its own segment, so fewer than two points draw
-            // nothing. Points must not be null here.
+            // nothing.
             for (int i = 1; i < Points.Count; i++)
             {
                 GL.Vertex(GeneratePoint(i - 1));

@@ -11,7 +11,7 @@ public class OscilloscopeTests : SceneTest
     public void AddPointFeedsThreeColouredLinesDrawnInOrthoSpace()
     {
         var graph = new GameObject("Graph").AddComponent<ExampleClass>();
-        Frames(1);
+        Assert.DoesNotContain("Exception", Logged(() => Frames(1)));
         graph.AddPoint(new Vector3(90, 0, -180));
         graph.AddPoint(new Vector3(-90, 180, 0));
         Frames(1);
@@ -40,6 +40,11 @@ public class OscilloscopeTests : SceneTest
             line.AddPoint(90);
         Assert.Equal(5, line.Points.Count);
         Near(0.75f, line.GetViewSpaceValue(4));
+
+        var fresh = new ExampleClass.Line(Color.red);
+        fresh.AddPoint(0);
+        fresh.AddPoint(360);
+        Near(1, fresh.GetViewSpaceValue(1));
     }
 }
 
