@@ -25,8 +25,7 @@ public class SerialsPortDevice:IGetDevieData
 
     protected override byte[] GetDevieceData()
     {
-        // The whole 960-byte buffer is returned whatever count Read reports, so bytes past that
-        // count are zero.
+        // Up to 960 bytes are read, and only as many as Read reports are returned.
         byte[] bytes = new byte[960];
         int numBytes = 0;
         if (sp != null && sp.IsOpen)
@@ -34,6 +33,7 @@ public class SerialsPortDevice:IGetDevieData
             // Read blocks for up to ReadTimeout (400 ms) and throws a TimeoutException if no data
             // comes in that time.
             numBytes = sp.Read(bytes, 0, bytes.Length);
+            System.Array.Resize(ref bytes, numBytes);
         }
         else
         {
@@ -44,8 +44,9 @@ public class SerialsPortDevice:IGetDevieData
     private bool OpenPort()
     {
         bool ret = true;
-        // Opening twice returns true and keeps the existing port.
-        if (sp == null)
+        // Opening an open port again returns true and keeps it. A port that failed to open is
+        // made anew.
+        if (sp == null || !sp.IsOpen)
         {
             sp = new SerialPort(portName, baudRate, parity, dataBits, stopBits);
             sp.ReadTimeout = 400;

@@ -83,7 +83,26 @@ public class ControllerTests : SceneTest
         Assert.Equal(Color.white, blue.BtnConfirm.image.color);
         Near(-12.34f, device.EularAngle.x);
         Near(360 - 12.34f, go.transform.eulerAngles.x);
+        // A read of 20 bytes is not whole packets, so its pressed reset is not taken.
+        terminal.Write(Packet(DataParse.MaskReset, length: 20));
+        Frames(1);
+        Assert.Equal(Color.white, blue.BtnReset.image.color);
         go.SetActive(false);
+    }
+
+    class SerialProbe : SerialsPortDevice
+    {
+        public bool Open() => InitDevice();
+    }
+
+    [Fact]
+    public void APortThatFailedToOpenIsNotReportedOpenOnTheNextTry()
+    {
+        var go = Inactive("Controller");
+        var device = go.AddComponent<SerialProbe>();
+        device.portName = "/dev/vrplayer-no-such-port";
+        Assert.Contains("no-such-port", Logged(() => go.SetActive(true)));
+        Assert.False(device.Open());
     }
 
     [Fact]
