@@ -403,6 +403,9 @@ public class VFMovieScreen : MonoBehaviour
                 CreateSurroundUD2D(DisplayGO.gameObject);
             break;
         }
+        // The aspect scale that Resize put on this object goes too, so a surround screen is not
+        // stretched. The callers resize plane types again after Switch.
+        transform.localScale = Vector3.one;
         DisplayGO.transform.localScale = Vector3.one;
     }
 

@@ -61,13 +61,15 @@ public class MoviePlaybackTests : VideoSceneTest
     }
 
     [Fact]
-    public void StereoPlaneEyesSampleTheirHalvesAndSwitchLRSwapsTheirLayers()
+    public void StereoPlaneEyesSampleTheirHalvesSwitchLRSwapsTheirLayersAndSurroundDropsTheAspect()
     {
         BuildVideoScene(ScreenType.PlaneLR3D);
         Assert.Equal(0.5f, screen.lgo.GetComponent<MeshFilter>().mesh.uv[3].x);
         Assert.Equal(0.5f, screen.rgo.GetComponent<MeshFilter>().mesh.uv[0].x);
         screen.SwitchLR();
         Assert.Equal((30, 29), (screen.lgo.layer, screen.rgo.layer));
+        screen.Switch(ScreenType.Surround2D);
+        Assert.Equal(Vector3.one, screen.transform.localScale);
     }
 
     [Fact]
