@@ -207,7 +207,7 @@ public class VFSyncCamera2 : MonoBehaviour {
 			eyeMats[1].SetPass(0);
 			Shader.SetGlobalMatrix("texM",warp0);
 			Shader.SetGlobalMatrix("texM2",warp1);
-			pos = eyes[2].ViewportToWorldPoint(new Vector3(0.75f, 0.5f, 1.12f));
+			pos = eyes[2].ViewportToWorldPoint(new Vector3(0.75f, 0.5f, 1.06f));
 			Graphics.DrawMeshNow(distortMesh,pos, Quaternion.Euler(displayRotation));
 			
 			// 清空GL中存放的环境，否则会复用

@@ -40,6 +40,7 @@ public class StereoRenderingTests : SceneTest
         Vector3 leftSide = Quaternion.Inverse(rig.transform.rotation) * Graphics.drawn[0].position;
         Vector3 rightSide = Quaternion.Inverse(rig.transform.rotation) * Graphics.drawn[1].position;
         Assert.True(leftSide.x < 0 && rightSide.x > 0);
+        Near(leftSide.z, rightSide.z);
         // Same pose everywhere: no warp, so texM is the plain tangent-to-texture matrix.
         Near(0.5f, Shader.GetGlobalMatrix("texM")[0, 0]);
 
