@@ -100,8 +100,8 @@ public class VFMoviePlayer : MonoBehaviour
             jo.Call("setOnSeekCompleteListener", scl);
             jo.Call("setOnVideoSizeChangedListener", vcl);
 
-            // pMediaPlayer stays zero until this runs. Pause, Resume and Release do nothing while
-            // it is zero.
+            // pMediaPlayer stays zero until this runs. Pause, Resume, Seek, Stop, ResetPlayer and
+            // Release do nothing while it is zero.
             pMediaPlayer = VFPluginManager.VFCreateMediaPlayer(jo.GetRawObject());
         });
     }
@@ -221,7 +221,8 @@ public class VFMoviePlayer : MonoBehaviour
 
         AndroidUtility.RunOnUIThread(() =>
         {
-            VFPluginManager.VFMediaPlayerSeek(pMediaPlayer, pos);
+            if (pMediaPlayer != IntPtr.Zero)
+                VFPluginManager.VFMediaPlayerSeek(pMediaPlayer, pos);
         });
     }
 
@@ -234,7 +235,8 @@ public class VFMoviePlayer : MonoBehaviour
 
         AndroidUtility.RunOnUIThread(() =>
         {
-            VFPluginManager.VFMediaPlayerStop(pMediaPlayer);
+            if (pMediaPlayer != IntPtr.Zero)
+                VFPluginManager.VFMediaPlayerStop(pMediaPlayer);
         });
     }
 
@@ -247,7 +249,8 @@ public class VFMoviePlayer : MonoBehaviour
 
         AndroidUtility.RunOnUIThread(() =>
         {
-            VFPluginManager.VFMediaPlayerGetReset(pMediaPlayer);
+            if (pMediaPlayer != IntPtr.Zero)
+                VFPluginManager.VFMediaPlayerGetReset(pMediaPlayer);
         });
     }
 
@@ -417,7 +420,7 @@ public class VFMoviePlayer : MonoBehaviour
             _mt.ResetPlayer();                                              //会产生解码线程，得到Complete Status之后必须杀掉
             ((VALSATIAMoviePlayer)_mt).pl = VALSATIAMoviePlayer.PlayListStatus.eLoop;
 
-            Debug.Log("OnCompleteListener And Vedio Name is:" + PlayerPrefs.GetString("LastPlay"));
+            Debug.Log("OnCompleteListener And Vedio Name is:" + LastPlayVedio.LastPlay);
         }
     }
 
