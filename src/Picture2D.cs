@@ -63,6 +63,7 @@ public class Picture2D : Vedio2D
         WWW www = new WWW(fileName);
         yield return www;
         CurrentTex = www.texture;
+        www.Dispose();
 
         IsPictureLoading = false;
         // 图片加载结束了

@@ -82,6 +82,7 @@ public class VALSATIAMoviePlayer : VFMoviePlayer
             {
                 curPos += 1000;
             }
+            curPos = Mathf.Clamp(curPos, 0, (int)duration);
             print("Seek Function:"+curPos.ToString());
             Seek(curPos);
             // One 1000-unit step every 0.15 s.

@@ -52,11 +52,16 @@ public class VFVsync {
     /// ends.
     /// </summary>
     static public void StopVSync() {
+        // Waits for the looper thread of this StartVSync to prepare its looper before quitting it.
+        while (null == threadLooper && t.IsAlive) {
+            Thread.Sleep(10);
+        }
         threadLooper.Call("quit");
         while (t.IsAlive) {
             Thread.Sleep(100);
         }
         t = null;
+        threadLooper = null;
     }
     private static VFVsyncCallbackListener vsynccallbacklistener = new VFVsyncCallbackListener();
     private class VFVsyncCallbackListener : AndroidJavaProxy {

@@ -87,6 +87,8 @@ public class Vedio2D : MonoBehaviour
         VALSATIAMoviePlayer.instance.Seek(nChangeTime);
         Debug.Log("OnProgressbarClickedUp duration is:" + VALSATIAMoviePlayer.instance.duration + " CurrentPosition is:" + nChangeTime);
         VALSATIAMoviePlayer.instance.Resume();
+        isPlay = true;
+        ButtonPlay.gameObject.GetComponent<Button>().image.sprite = SpPause;
         // 恢复进度条刷新
         if (null == CorProgress)
         {

@@ -153,5 +153,6 @@ namespace UnityEngine
         public static float Tan(float f) => MathF.Tan(f);
         public static float Floor(float f) => MathF.Floor(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     }
 }

@@ -212,7 +212,7 @@ namespace UnityEngine
     }
 
     /// <summary>Loads file:// URLs at once; a file that cannot be read gives a blank texture.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly byte[] bytes;
         public WWW(string url)
@@ -229,6 +229,7 @@ namespace UnityEngine
                 return t;
             }
         }
+        public void Dispose() { }
     }
 
     namespace Rendering
