@@ -129,7 +129,7 @@ public class VFMovieScreen : MonoBehaviour
     {
         GameObject screen_go = new GameObject("MovieScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1,1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center, false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1,1, 1f, 1f, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center, false);
         screen_go.AddComponent<MeshRenderer>();
         screen_go.transform.parent = Display.transform;
         screen_go.transform.localPosition = Vector3.zero;
@@ -154,12 +154,12 @@ public class VFMovieScreen : MonoBehaviour
 
         GameObject screen_go = new GameObject("LeftScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1,1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1,1, 1f, 1f, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
         screen_go.transform.parent = Display.transform;
         screen_go.transform.localPosition = Vector3.zero;
         screen_go.GetComponent<Renderer>().material = mat;
-        screen_go.layer = 29;
+        screen_go.layer = VFConfig.LeftOnlyLayer;
         screen_go.transform.localScale = Vector3.one;
         lgo = screen_go;
         screen_go.name = "LeftScreen";
@@ -177,13 +177,13 @@ public class VFMovieScreen : MonoBehaviour
         //Create Right screen
         screen_go = new GameObject("RightScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, 1f, 1f, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
         
         screen_go.transform.parent = Display.transform;
         screen_go.transform.localPosition = Vector3.zero;
         screen_go.GetComponent<Renderer>().material = mat;
-        screen_go.layer = 30;
+        screen_go.layer = VFConfig.RightOnlyLayer;
         screen_go.transform.localScale = Vector3.one;
         rgo = screen_go;
         screen_go.name = "RightScreen";
@@ -204,12 +204,12 @@ public class VFMovieScreen : MonoBehaviour
     {
         GameObject screen_go = new GameObject("LeftScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, 1f, 1f, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
         screen_go.transform.parent = Display.transform;
         screen_go.transform.localPosition = Vector3.zero;
         screen_go.GetComponent<Renderer>().material = mat;
-        screen_go.layer = 29;
+        screen_go.layer = VFConfig.LeftOnlyLayer;
         screen_go.transform.localScale = Vector3.one;
         lgo = screen_go;
         screen_go.name = "UpScreen";
@@ -225,13 +225,13 @@ public class VFMovieScreen : MonoBehaviour
         //Create Right screen
         screen_go = new GameObject("RightScreen");
         // Set up main mesh rendering mechanisms
-        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, (float)1, (float)1, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
+        screen_go.AddComponent<MeshFilter>().mesh = VFMeshes.CreatePlane(1, 1, 1f, 1f, VFMeshes.VFPlane.Orientation.Vertical, VFMeshes.VFPlane.AnchorPoint.Center,false);
         screen_go.AddComponent<MeshRenderer>();
 
         screen_go.transform.parent = Display.transform;
         screen_go.transform.localPosition = Vector3.zero;
         screen_go.GetComponent<Renderer>().material = mat;
-        screen_go.layer = 30;
+        screen_go.layer = VFConfig.RightOnlyLayer;
         screen_go.transform.localScale = Vector3.one;
         rgo = screen_go;
         screen_go.name = "DownScreen";
@@ -274,7 +274,7 @@ public class VFMovieScreen : MonoBehaviour
         Lsphere.transform.parent = Display.transform;
         Lsphere.transform.localPosition = Vector3.zero;
         Lsphere.GetComponent<Renderer>().material = mat;
-        Lsphere.layer = 29;
+        Lsphere.layer = VFConfig.LeftOnlyLayer;
         Lsphere.transform.localScale = Vector3.one;
         Lsphere.name = "LeftScreen";
         lgo = Lsphere;
@@ -293,7 +293,7 @@ public class VFMovieScreen : MonoBehaviour
         Rsphere.transform.parent = Display.transform;
         Rsphere.transform.localPosition = Vector3.zero;
         Rsphere.GetComponent<Renderer>().material = mat;
-        Rsphere.layer = 30;
+        Rsphere.layer = VFConfig.RightOnlyLayer;
         Rsphere.transform.localScale = Vector3.one;
         Rsphere.name = "RightScreen";
         rgo = Rsphere;
@@ -317,7 +317,7 @@ public class VFMovieScreen : MonoBehaviour
         Lsphere.transform.parent = Display.transform;
         Lsphere.transform.localPosition = Vector3.zero;
         Lsphere.GetComponent<Renderer>().material = mat;
-        Lsphere.layer = 29;
+        Lsphere.layer = VFConfig.LeftOnlyLayer;
         Lsphere.transform.localScale = Vector3.one;
         Lsphere.name = "UpScreen";
         lgo = Lsphere;
@@ -334,7 +334,7 @@ public class VFMovieScreen : MonoBehaviour
         Rsphere.transform.parent = Display.transform;
         Rsphere.transform.localPosition = Vector3.zero;
         Rsphere.GetComponent<Renderer>().material = mat;
-        Rsphere.layer = 30;
+        Rsphere.layer = VFConfig.RightOnlyLayer;
         Rsphere.transform.localScale = Vector3.one;
         Rsphere.name = "DownScreen";
         rgo = Rsphere;
@@ -417,7 +417,7 @@ public class VFMovieScreen : MonoBehaviour
     public void  Resize(int width,int height)
     {
         // Zero sizes would divide by zero; surround screens keep their scale.
-        if (width == 0 || height == 0 || (int)current_screen > (int)VFMovieScreen.ScreenType.PlaneUD3D)
+        if (width == 0 || height == 0 || current_screen > VFMovieScreen.ScreenType.PlaneUD3D)
         {
             return;
         }
