@@ -14,16 +14,15 @@ public class VALSATIAMediaControllor : VFMediaController
         {
             moviePlayer = GetComponent<VFMoviePlayer>();
         }
-        Texture2D t;
-        t = LogoTexture;
+        Texture2D t = LogoTexture;
         // Playback only starts on Android; elsewhere the logo texture is shown.
         if (Application.platform == RuntimePlatform.Android && !string.IsNullOrEmpty(playUrl))
         {
             if (IsNetWorkStream(playUrl)||File.Exists(playUrl))
             {
-                // Values below 4 are the plane types, which get a 960x640 surface; surround types
-                // get 4096x4096.
-                if ((int)ScreenType < 4)
+                // Types before CylinderFlat360 are the plane types, which get a 960x640 surface;
+                // surround types get 4096x4096.
+                if (ScreenType < VFMovieScreen.ScreenType.CylinderFlat360)
                 {
                     t = moviePlayer.Play(playUrl, 960, 640);
                 }

@@ -123,7 +123,7 @@ public class VALSATIAMoviePlayer : VFMoviePlayer
             return;
         }
         Texture2D tx;
-        if ((int)mediaController.ScreenType < 4)
+        if (mediaController.ScreenType < VFMovieScreen.ScreenType.CylinderFlat360)
         {
             tx = VALSATIAMoviePlayer.instance.ChangeMovie(path, 960, 640);
             width = 960;
