@@ -111,8 +111,6 @@ public class VALSATIAMoviePlayer : VFMoviePlayer
     }
     void PlayMovie(string path)
     {
-        int width, height;
-
         // Needs an object named "Screen" with a VFMediaController, or this throws.
         GameObject go = GameObject.Find("Screen");
         VFMediaController mediaController = go.GetComponent<VFMediaController>();
@@ -126,14 +124,10 @@ public class VALSATIAMoviePlayer : VFMoviePlayer
         if (mediaController.ScreenType < VFMovieScreen.ScreenType.CylinderFlat360)
         {
             tx = VALSATIAMoviePlayer.instance.ChangeMovie(path, 960, 640);
-            width = 960;
-            height = 640;
         }
         else
         {
             tx = VALSATIAMoviePlayer.instance.ChangeMovie(path, 4096, 4096);
-            width = 4096;
-            height = 4096;
         }
         mediaController.screen.Attach(tx,Shader.Find("Unlit/Texture"));
     }
