@@ -15,8 +15,7 @@ public class CommonCamera : MonoBehaviour {
                 VFPluginManager.InitTimewarp(model_string, false);
             });
         }
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen on.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         
 	}
 	

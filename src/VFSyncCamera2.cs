@@ -63,14 +63,14 @@ public class VFSyncCamera2 : MonoBehaviour {
         // used to place the two distortion meshes.
         eyes[2].cullingMask = 0;
         eyes[2].clearFlags = CameraClearFlags.SolidColor;
-        eyes[2].backgroundColor = new Color(0, 0, 0);
+        eyes[2].backgroundColor = Color.black;
         eyes[2].fieldOfView = 90f;
         // 创建网格
         if (distortMesh == null)
         {
             distortMesh = VFDistortion.CreateVFDistortMesh();
         }
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 	
 	void  Start() {
