@@ -117,7 +117,7 @@ public class CameraProfile
                 break;
             case CameraDevice.VALSATIAOnly:
                 cminfo = VALSATIAOnly;
-                break; ;
+                break;
             case CameraDevice.VALSATIA_180_360:
                 cminfo = VALSATIA_180_360;
                 break;

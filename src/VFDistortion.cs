@@ -57,8 +57,8 @@ public class VFDistortion {
     /// A quaternion whose squared length is 0.95 or less counts as invalid. An invalid side takes
     /// the valid one, or identity if both are invalid.
     /// </summary>
-    static public Matrix4x4 CalculateTimeWarpMatrix4X4(Quaternion inForm, Quaternion inTo) {
-        Quaternion from = inForm;
+    static public Matrix4x4 CalculateTimeWarpMatrix4X4(Quaternion inFrom, Quaternion inTo) {
+        Quaternion from = inFrom;
         Quaternion to = inTo;
         bool bfromValid = (QuternionLengthSq(from) > 0.95f);
         bool btoValid = (QuternionLengthSq(inTo) > 0.95f);
@@ -66,14 +66,14 @@ public class VFDistortion {
             if (btoValid) {
                 from = to;
             } else {
-                from = new Quaternion(0f, 0f, 0f, 1f);
+                from = Quaternion.identity;
             }
         }
         if (!btoValid) {
             if (bfromValid) {
                 to = from;
             } else {
-                to = new Quaternion(0f, 0f, 0f, 1f);
+                to = Quaternion.identity;
             }
         }
         Matrix4x4 m2 = Matrix4x4.TRS(Vector3.zero, to, Vector3.one);
