@@ -151,8 +151,7 @@ public class VFMeshes{
     static public Mesh CreateVFPlane() {
         // The native plugin fills the descriptor. Each vertex is read as ten floats: position,
         // normal, uv, tangent and uv2, two floats each.
-        VFPluginManager.VFMeshDesc vfDesc;
-        vfDesc = new VFPluginManager.VFMeshDesc();
+        VFPluginManager.VFMeshDesc vfDesc = new VFPluginManager.VFMeshDesc();
         VFPluginManager.GetDistortionBufferDesc(ref vfDesc);
         
         float[] vertbuffer = vfDesc.GetVertBuffer();
